@@ -35,7 +35,7 @@ public class GlobalManager : MonoBehaviour {
             tempo -= Time.deltaTime;
             text_tempo.text = "Time: " + (int)tempo;
         }
-        else
+        else if (!gameOver)
         {
             text_tempo.text = " ";
         }

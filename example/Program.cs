@@ -125,6 +125,8 @@ public static class Host
 
     static Vector3 V(float x, float y, float z) => new Vector3(x, y, z);
 
+    static bool Number(string word, out float value) => float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
+
     static AudioClip[] Clips(string name, int count, float length) =>
         Enumerable.Range(0, count).Select(i => new AudioClip(name + i, length)).ToArray();
 
@@ -134,8 +136,8 @@ public static class Host
     public static string Run(string line)
     {
         var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        string command = words.Length > 0 ? words[0] : "";
-        if (command == "wait" && words.Length == 2 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds))
+        string command = words.FirstOrDefault();
+        if (command == "wait" && words.Length == 2 && Number(words[1], out float seconds))
         {
             for (int i = (int)Math.Round(seconds / Time.deltaTime); i > 0; i--)
             {
@@ -148,8 +150,7 @@ public static class Host
             SceneManager.Frame();
             Input.held.Remove(key);
         }
-        else if (command == "walk" && words.Length == 3 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float x)
-            && float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out float z))
+        else if (command == "walk" && words.Length == 3 && Number(words[1], out float x) && Number(words[2], out float z))
         {
             Walk(goat => V(x, 0, z));
         }

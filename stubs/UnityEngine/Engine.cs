@@ -1,7 +1,9 @@
-// Stand-in for the Unity engine, not Unity's code: objects, components, input, time and the frame
-// loop, only as far as src/, the example and the tests use them.
+// Stand-in for the Unity engine, not Unity's code: objects, components, vector math, input, time, the
+// frame loop with simple physics, straight-line path-following and timed sound, and level loads, only
+// as far as src/, the example and the tests use them.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using UnityEngine.SceneManagement;
@@ -12,8 +14,7 @@ namespace UnityEngine
     {
         public string name { get; set; }
 
-        // Copies a GameObject: same name and tag, new components of the same types with their public
-        // fields copied, references to the original pointed at the copy's own.
+        // A copy: new components of the same types, public fields copied, self-references redirected.
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
             var from = (GameObject)original;
@@ -43,10 +44,7 @@ namespace UnityEngine
             return copy;
         }
 
-        public static void Destroy(Object obj)
-        {
-            SceneManager.destroyed.Add((GameObject)obj);
-        }
+        public static void Destroy(Object obj) => SceneManager.destroyed.Add((GameObject)obj);
     }
 
     public class GameObject : Object
@@ -67,10 +65,7 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public Transform transform => (Transform)components[0];
 
-        public void SetActive(bool value)
-        {
-            active = value;
-        }
+        public void SetActive(bool value) => active = value;
 
         public T AddComponent<T>() where T : Component, new() => (T)Attach(new T());
 
@@ -108,12 +103,9 @@ namespace UnityEngine
     {
         internal bool started;
 
-        public static void print(object message)
-        {
-            Console.WriteLine(message);
-        }
+        public static void print(object message) => Console.WriteLine(message);
 
-        // Calls a script's own method by name, as Unity does; an exception is shown and play goes on.
+        // Calls a script's method by name; an exception is shown and play goes on.
         internal void Call(string method, params object[] args)
         {
             try
@@ -122,7 +114,7 @@ namespace UnityEngine
             }
             catch (TargetInvocationException e)
             {
-                Console.WriteLine(e.InnerException.GetType().Name + ": " + e.InnerException.Message);
+                Console.WriteLine(e.InnerException);
             }
         }
     }
@@ -194,12 +186,181 @@ namespace UnityEngine
     {
         static System.Random generator = new System.Random();
 
-        public static void InitState(int seed)
-        {
-            generator = new System.Random(seed);
-        }
+        public static void InitState(int seed) => generator = new System.Random(seed);
 
         public static int Range(int min, int max) => generator.Next(min, max);
+    }
+
+    public struct Vector3
+    {
+        public float x, y, z;
+
+        public Vector3(float x, float y, float z)
+        {
+            this.x = x;
+            this.y = y;
+            this.z = z;
+        }
+
+        public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
+        public Vector3 normalized => magnitude > 0 ? this * (1 / magnitude) : this;
+
+        public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
+        public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
+        public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
+
+        public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
+
+        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z);
+    }
+
+    public struct Quaternion
+    {
+        public float x, y, z, w;
+
+        public Quaternion(float x, float y, float z, float w)
+        {
+            this.x = x;
+            this.y = y;
+            this.z = z;
+            this.w = w;
+        }
+
+        public static Quaternion identity => new Quaternion(0, 0, 0, 1);
+
+        // Faces the direction with y up: a turn about y, then a tilt about x.
+        public static Quaternion LookRotation(Vector3 forward)
+        {
+            var f = forward.normalized;
+            double yaw = Math.Atan2(f.x, f.z) / 2;
+            double pitch = -Math.Asin(f.y) / 2;
+            return new Quaternion(0, (float)Math.Sin(yaw), 0, (float)Math.Cos(yaw))
+                * new Quaternion((float)Math.Sin(pitch), 0, 0, (float)Math.Cos(pitch));
+        }
+
+        public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
+        {
+            t = Math.Clamp(t, 0, 1);
+            float s = a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w < 0 ? -t : t;
+            var q = new Quaternion(a.x * (1 - t) + b.x * s, a.y * (1 - t) + b.y * s, a.z * (1 - t) + b.z * s, a.w * (1 - t) + b.w * s);
+            float n = (float)Math.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
+            return new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n);
+        }
+
+        public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
+            a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
+            a.w * b.y - a.x * b.z + a.y * b.w + a.z * b.x,
+            a.w * b.z + a.x * b.y - a.y * b.x + a.z * b.w,
+            a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
+
+        public static Vector3 operator *(Quaternion q, Vector3 v)
+        {
+            var r = q * new Quaternion(v.x, v.y, v.z, 0) * q.Inverse();
+            return new Vector3(r.x, r.y, r.z);
+        }
+
+        internal Quaternion Inverse() => new Quaternion(-x, -y, -z, w);
+    }
+
+    public enum RigidbodyConstraints
+    {
+        FreezeAll = 126
+    }
+
+    public class Rigidbody : Component
+    {
+        public float mass = 1;
+        public Vector3 velocity;
+        public RigidbodyConstraints constraints;
+
+        public void AddForce(Vector3 force) => velocity = velocity + force * (Time.deltaTime / mass);
+
+        // Gravity moves the body; the ground at y = 0 stops it.
+        internal override void Step()
+        {
+            if (constraints == RigidbodyConstraints.FreezeAll)
+            {
+                return;
+            }
+            velocity.y -= 9.81f * Time.deltaTime;
+            var p = transform.position + velocity * Time.deltaTime;
+            if (p.y <= 0)
+            {
+                p.y = 0;
+                velocity = new Vector3();
+            }
+            transform.position = p;
+        }
+    }
+
+    // A sphere around its object.
+    public class Collider : Component
+    {
+        public float radius = 0.5f;
+    }
+
+    // Goes straight to its destination: there is no nav mesh.
+    public class NavMeshAgent : Component
+    {
+        public float speed;
+        Vector3? destination;
+
+        public void SetDestination(Vector3 target) => destination = target;
+
+        internal override void Step()
+        {
+            if (destination == null)
+            {
+                return;
+            }
+            var way = destination.Value - transform.position;
+            float step = speed * Time.deltaTime;
+            transform.position = way.magnitude <= step ? destination.Value : transform.position + way.normalized * step;
+        }
+    }
+
+    public class Animator : Component
+    {
+        public Dictionary<string, bool> values { get; } = new Dictionary<string, bool>();
+
+        public void SetBool(string name, bool value) => values[name] = value;
+
+        public void SetTrigger(string name) => values[name] = true;
+
+        public bool GetBool(string name) => values.TryGetValue(name, out bool value) && value;
+    }
+
+    public class AudioSource : Component
+    {
+        public AudioClip clip;
+        float played = -1;
+
+        public bool isPlaying => played >= 0 && clip != null && played < clip.length;
+
+        public void Play() => played = 0;
+
+        internal override void Step()
+        {
+            if (played >= 0)
+            {
+                played += Time.deltaTime;
+            }
+        }
+    }
+
+    public class AudioClip : Object
+    {
+        public AudioClip(string name, float length)
+        {
+            this.name = name;
+            this.length = length;
+        }
+
+        public float length { get; }
+    }
+
+    public class Canvas : Component
+    {
     }
 }
 
@@ -214,10 +375,7 @@ namespace UnityEngine.SceneManagement
         static readonly Dictionary<string, Action> levels = new Dictionary<string, Action>();
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
-        public static void Register(string name, Action build)
-        {
-            levels[name] = build;
-        }
+        public static void Register(string name, Action build) => levels[name] = build;
 
         public static void LoadScene(string name)
         {
@@ -234,11 +392,12 @@ namespace UnityEngine.SceneManagement
 
         internal static bool Exists(string name)
         {
-            if (!levels.ContainsKey(name))
+            bool known = levels.ContainsKey(name);
+            if (!known)
             {
                 Console.WriteLine("Error: level '" + name + "' is not registered");
             }
-            return levels.ContainsKey(name);
+            return known;
         }
 
         // Runs one frame: Start, Update, physics, triggers, then destroys and a level load.
@@ -254,12 +413,9 @@ namespace UnityEngine.SceneManagement
             {
                 b.Call("Update");
             }
-            foreach (var o in objects.ToArray().Where(o => o.activeSelf))
+            foreach (var c in objects.Where(o => o.activeSelf).SelectMany(o => o.components).ToArray())
             {
-                foreach (var c in o.components.ToArray())
-                {
-                    c.Step();
-                }
+                c.Step();
             }
             var colliders = objects.Where(o => o.activeSelf).SelectMany(o => o.GetComponents<Collider>()).ToArray();
             var now = new HashSet<(Collider, Collider)>();
@@ -302,5 +458,13 @@ namespace UnityEngine.SceneManagement
                 b.Call("OnTriggerEnter", other);
             }
         }
+    }
+}
+
+namespace UnityEngine.UI
+{
+    public class Text : UnityEngine.Component
+    {
+        public string text = "";
     }
 }

@@ -137,6 +137,7 @@ public static class Host
     {
         var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         string command = words.FirstOrDefault();
+        string name = string.Join(" ", words.Skip(1));
         if (command == "wait" && words.Length == 2 && Number(words[1], out float seconds))
         {
             for (int i = (int)Math.Round(seconds / Time.deltaTime); i > 0; i--)
@@ -154,18 +155,18 @@ public static class Host
         {
             Walk(goat => V(x, 0, z));
         }
-        else if (command == "walk" && words.Length == 2)
+        else if (command == "walk" && words.Length > 1)
         {
-            Walk(goat => Objects(words[1]).Where(o => o.activeSelf).Select(o => (Vector3?)o.transform.position)
+            Walk(goat => Objects(name).Where(o => o.activeSelf).Select(o => (Vector3?)o.transform.position)
                 .OrderBy(p => Vector3.Distance(p.Value, goat.position)).FirstOrDefault());
         }
         else if (command == "click" && words.Length == 2)
         {
-            Click(words[1]);
+            Click(name);
         }
-        else if (command == "show" && words.Length == 2)
+        else if (command == "show" && words.Length > 1)
         {
-            Show(words[1]);
+            Show(name);
         }
         else
         {
@@ -209,18 +210,17 @@ public static class Host
         body.velocity = new Vector3();
     }
 
-    // A UI button: the public method of that name on each active behaviour, then the frame runs.
+    // A UI button: the public method of that name on each active behaviour, called in the next frame.
     static void Click(string method)
     {
         var buttons = SceneManager.objects.Where(o => o.activeSelf).SelectMany(o => o.GetComponents<MonoBehaviour>())
-            .Where(b => b.GetType().GetMethod(method, Type.EmptyTypes) != null).ToList();
+            .Select(b => (b, m: b.GetType().GetMethod(method, Type.EmptyTypes))).Where(p => p.m != null).ToList();
         if (buttons.Count == 0)
         {
             Console.WriteLine("No button calls " + method);
             return;
         }
-        buttons.ForEach(b => b.GetType().GetMethod(method, Type.EmptyTypes).Invoke(b, null));
-        SceneManager.Frame();
+        SceneManager.Frame(() => buttons.ForEach(p => p.m.Invoke(p.b, null)));
     }
 
     static void Show(string name)

@@ -400,8 +400,9 @@ namespace UnityEngine.SceneManagement
             return known;
         }
 
-        // Runs one frame: Start, Update, physics, triggers, then destroys and a level load.
-        public static void Frame()
+        // Runs one frame: Start, the host's UI events, Update, physics, triggers, then destroys and a
+        // level load.
+        public static void Frame(Action events = null)
         {
             var present = objects.ToArray();
             foreach (var b in Behaviours(present).Where(b => !b.started))
@@ -409,6 +410,7 @@ namespace UnityEngine.SceneManagement
                 b.started = true;
                 b.Call("Start");
             }
+            events?.Invoke();
             foreach (var b in Behaviours(present).Where(b => b.started))
             {
                 b.Call("Update");

@@ -27,6 +27,7 @@ public class Fogo : MonoBehaviour {
         if(col.gameObject.tag == "Enemy")
         {
             audios.clip = sons[1];
+            audios.Play();
         }
     }
 }

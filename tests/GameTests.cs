@@ -148,12 +148,11 @@ public class GameTests
     public void FireSoundsWhenAnEnemyEnters()
     {
         Load("gameplay");
-        Run("wait 0.1");
         var audios = One("Fogo").GetComponent<AudioSource>();
         One("Enemy").transform.position = One("Fogo").transform.position;
-        Run("wait 0.02");
-        Assert.Equal("fogo1", audios.clip.name);
-        Run("wait 5");
+        Run("wait 0.04");
+        Assert.True(audios.clip.name == "fogo1" && audios.isPlaying);
+        Run("wait 5.1");
         Assert.Equal("fogo0", audios.clip.name);
     }
 

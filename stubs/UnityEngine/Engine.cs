@@ -332,8 +332,19 @@ namespace UnityEngine
 
     public class AudioSource : Component
     {
-        public AudioClip clip;
+        AudioClip current;
         float played = -1;
+
+        // A new clip stops playback, as in Unity
+        public AudioClip clip
+        {
+            get => current;
+            set
+            {
+                played = value == current ? played : -1;
+                current = value;
+            }
+        }
 
         public bool isPlaying => played >= 0 && clip != null && played < clip.length;
 

@@ -341,7 +341,7 @@ namespace UnityEngine
             get => current;
             set
             {
-                played = value == current ? played : -1;
+                if (value != current) played = -1;
                 current = value;
             }
         }
